@@ -2569,11 +2569,11 @@ public class SimManager : MonoBehaviour
 		}
 		if (hasPup2)
 		{
-			totalEggsEaten++;
+			totalEggsEaten += 2;
 		}
 		else if (hasPup1)
 		{
-			totalEggsEaten += 2;
+			totalEggsEaten++;
 		}
 		stats_eggsEatenLabel.text = totalEggsEaten.ToString();
 		
