@@ -438,6 +438,7 @@ public class PlayerController : MonoBehaviour {
 	}
 
 	void DisableSwipeCollider(){
+		swipeCollider.enabled = false;
 	}
 
 	void AllowMove(){
