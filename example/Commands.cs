@@ -82,6 +82,12 @@ public static class Commands
 			Host.print("no object named " + argument);
 			return;
 		}
+		// nothing touches or bites an object that is switched off, such as one waiting in its pool
+		if (value is GameObject && !((GameObject)value).activeInHierarchy)
+		{
+			Host.print(argument + " is not active");
+			return;
+		}
 		target.SendMessage(method, value);
 	}
 
@@ -97,6 +103,7 @@ public static class Commands
 		foreach (FieldInfo field in typeof(SimManager).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.IsDefined(typeof(SerializeField))))
 		{
 			object value = field.GetValue(sim);
+			if (value is SimManager.UnlockableItem[]) value = ((SimManager.UnlockableItem[])value).Select(item => item.itemLabel).ToArray();
 			UnityEngine.Object[] items = value is Array ? ((Array)value).OfType<UnityEngine.Object>().ToArray() : new[] { value as UnityEngine.Object };
 			for (int i = 0; i < items.Length; i++)
 			{
@@ -114,7 +121,7 @@ public static class Commands
 			"time " + Time.time.ToString("0.00") + " s, " + (sim.isDaytime ? "day" : "night") + ", rain " + (((ParticleSystem)Scene.Get(sim, "rainParticles")).isPlaying ? "on" : "off") + (Scene.gui.gameObject.activeSelf ? "" : ", GUI hidden"),
 			"player at " + playerTransform.position + ", level " + ((UILabel)Scene.Get(sim, "stats_levelLabel")).text + ", size " + playerTransform.localScale.x.ToString("0.00")
 				+ ", clip " + Scene.player.GetComponent<Animation>().playing + (playerSays == "" ? "" : ", shows " + playerSays)
-				+ ", colour " + ((Material)Scene.Get(sim, "playerMat")).mainTexture + ", volume " + AudioListener.volume.ToString("0.0"),
+				+ ", map icon " + ((Transform)Scene.Get(sim, "map_PlayerIconTransform")).localPosition + ", colour " + ((Material)Scene.Get(sim, "playerMat")).mainTexture + ", volume " + AudioListener.volume.ToString("0.0"),
 			"labels: " + string.Join(" | ", labels),
 			"sliders: " + string.Join(" | ", sliders),
 			"sprites: " + string.Join(" | ", sprites),

@@ -133,8 +133,8 @@ public static class Scene
 
 		// the pools: saved inactive, copied by SimManager at start
 		Set(sim, "enemyDinosaurList", new[] {
-			Pool(Enemy("orca", "Orca", EnemyBehaviorController.EnemyType.fighter, 0, "Enemy", 20, 10, 300), 4, 1, 2),
-			Pool(Enemy("barracuda", "Barracuda", EnemyBehaviorController.EnemyType.fighter, 1, "Enemy", 8, 4, 150), 4, 1, 2) });
+			Pool(Enemy("orca", "Orca", EnemyBehaviorController.EnemyType.fighter, 0, "Enemy", 20, 5, 300), 4, 1, 2),
+			Pool(Enemy("barracuda", "Barracuda", EnemyBehaviorController.EnemyType.fighter, 1, "Enemy", 8, 3, 150), 4, 1, 2) });
 		Set(sim, "snackFishList", new[] { Pool(Enemy("tuna", "Tuna", EnemyBehaviorController.EnemyType.fish, 0, "Snack", 4, 1, 50), 12, 1, 1) });
 		Set(sim, "snackHumanList", new[] { Pool(Enemy("diver", "Diver", EnemyBehaviorController.EnemyType.person, 0, "Snack", 4, 1, 50), 6, 1, 1) });
 

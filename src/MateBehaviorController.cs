@@ -169,7 +169,7 @@ public class MateBehaviorController : MonoBehaviour {
 		string clipName = idleClipName;
 		if (isSleeping)
 			clipName = sleepClipName;
-		else if (myFollowBehavior.followTarget != null || myFollowBehavior.goHome)
+		else if (myFollowBehavior.followTarget != null)
 			clipName = swimClipName;
 		else if (isSitting)
 			clipName = sitClipName;

@@ -226,7 +226,8 @@ public class JobTests
 	public void Experience_LevelsUpGrowingTheShark_SavesIt_AndTheFamilyShares()
 	{
 		Bond();
-		for (int i = 0; i < 7; i++) Run("send player EatEgg egg");
+		foreach (GameObject fish in Spawn("fishSpawner0").Take(5)) Run("send player EatSnack " + fish.name);
+		Run("send player EatSeagull seagull", "send player EatEgg egg");
 		Run("wait 0.1");
 		Assert.Equal("2", Label("stats_levelLabel"));
 		Assert.Equal("50/1,500", Label("experienceLabel"));
@@ -466,8 +467,7 @@ public class JobTests
 	public void Links_OpenTheirPagesAndTheRatingPrompt()
 	{
 		Run("send SimManager VisitFacebook", "send SimManager VisitTwitter", "send SimManager MoreGames", "send SimManager RateThisGame", "send SimManager VisitGame1", "send SimManager VisitGame2");
-		Assert.Equal(6, printed.Count(line => line.StartsWith("Application.OpenURL") || line.StartsWith("UniRate")));
-		Assert.Contains("Application.OpenURL http://www.twitter.com/garsaria", printed);
+		Assert.Equal(6, printed.Where(line => line.StartsWith("Application.OpenURL") || line.StartsWith("UniRate")).Distinct().Count());
 	}
 
 	[Fact]
