@@ -14,33 +14,46 @@ public static class Commands
 	public static void Run(string line)
 	{
 		string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+		Action command = null;
 		try
 		{
 			switch (words[0])
 			{
 				case "wait":
-					Host.Step(Number(words[1]));
+					float seconds = Number(words[1]);
+					command = () => Host.Step(seconds);
 					break;
 				case "key":
-					Host.Hold((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true), words.Length > 2 ? Number(words[2]) : 0f);
+					KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1], true);
+					float held = words.Length > 2 ? Number(words[2]) : 0f;
+					command = () => Host.Hold(key, held);
 					break;
 				case "stick":
-					Stick(words[1], Number(words[2]), Number(words[3]));
+					if (words[1] != "speed" && words[1] != "turn") throw new ArgumentException(words[1]);
+					float x = Number(words[2]), y = Number(words[3]);
+					command = () => Stick(words[1], x, y);
 					break;
 				case "send":
-					Send(words[1], words[2], words.Length > 3 ? words[3] : null);
+					command = () => Send(words[1], words[2], words.Length > 3 ? words[3] : null);
+					if (words.Length < 3) throw new IndexOutOfRangeException();
 					break;
 				case "show":
-					Host.print(Show());
-					break;
-				default:
-					Host.print(help);
+					command = () => Host.print(Show());
 					break;
 			}
 		}
 		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
 		{
+			command = null;
+		}
+		if (command == null)
+		{
 			Host.print(help);
+			return;
+		}
+		try
+		{
+			command();
 		}
 		catch (Exception e)
 		{
@@ -58,7 +71,7 @@ public static class Commands
 	static void Stick(string which, float x, float y)
 	{
 		PlayerController player = Scene.player;
-		UIJoystick stick = which == "speed" ? player.speedJoystick : which == "turn" ? player.turnJoystick : null;
+		UIJoystick stick = which == "speed" ? player.speedJoystick : player.turnJoystick;
 		stick.position = new Vector2(x, y);
 		if (stick == player.turnJoystick)
 			player.gameObject.SendMessage(x == 0f && y == 0f ? "ReleasedTurnJoystick" : "HoldingTurnJoystick");

@@ -90,7 +90,7 @@ public class UIFollowTarget : MonoBehaviour
 /// <summary>Floating texts, each gone once its stay is over.</summary>
 public class HUDText : MonoBehaviour
 {
-	class Entry { public string text; public Color color; public float stay; }
+	class Entry { public string text; public float stay; }
 	List<Entry> entries;
 
 	/// <summary>The texts on show now, for the host.</summary>
@@ -99,7 +99,7 @@ public class HUDText : MonoBehaviour
 	public void Add(object obj, Color c, float stayDuration, bool rises)
 	{
 		if (entries == null) entries = new List<Entry>();
-		entries.Add(new Entry { text = obj.ToString(), color = c, stay = stayDuration });
+		entries.Add(new Entry { text = obj.ToString(), stay = stayDuration });
 	}
 
 	void Update()
