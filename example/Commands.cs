@@ -142,7 +142,8 @@ public static class Commands
 			"cooldowns: " + string.Join(" ", cooldowns),
 			"damage texts: " + string.Join(" | ", texts),
 			"family: " + string.Join(" | ", Host.Objects.Where(go => go.GetComponent<MateBehaviorController>() != null).Select(Family)),
-			"enemies: " + string.Join(" | ", Host.Objects.Where(go => go.activeInHierarchy && go.GetComponent<EnemyAggressiveScript>() != null).Select(Enemy)) });
+			"enemies: " + string.Join(" | ", Host.Objects.Where(go => go.activeInHierarchy && go.GetComponent<EnemyAggressiveScript>() != null).Select(Enemy)),
+			"scenery: coral turned " + Host.Find("coral").transform.eulerAngles.y.ToString("0") + " degrees, sea surface offset " + Host.Find("seaSurface").GetComponent<Renderer>().material.mainTextureOffset });
 	}
 
 	static float Cooldown(SkillButton button)
