@@ -121,12 +121,12 @@ public static class Commands
 			for (int i = 0; i < items.Length; i++)
 			{
 				string name = field.Name + (value is Array ? "[" + i + "]" : "");
-				if (items[i] is UILabel && ((UILabel)items[i]).text != "") labels.Add(name + "=" + ((UILabel)items[i]).text);
-				else if (items[i] is UISlider) sliders.Add(name + "=" + ((UISlider)items[i]).sliderValue.ToString("0.00"));
-				else if (items[i] is UISprite && (((UISprite)items[i]).spriteName != "" || !((UISprite)items[i]).enabled)) sprites.Add(name + "=" + ((UISprite)items[i]).spriteName + (((UISprite)items[i]).enabled ? "" : "(off)"));
-				else if (items[i] is SkillButton && Cooldown((SkillButton)items[i]) > 0f) cooldowns.Add(name + "=" + Cooldown((SkillButton)items[i]).ToString("0.00"));
-				else if (items[i] is HUDText && ((HUDText)items[i]).shown != "") texts.Add(name + " on " + ((HUDText)items[i]).GetComponent<UIFollowTarget>().target + ": " + ((HUDText)items[i]).shown);
-				else if (items[i] is GameObject && ((GameObject)items[i]).activeSelf && ((GameObject)items[i]).transform.parent == Scene.gui) panels.Add(name);
+				if (items[i] is UILabel label && label.text != "") labels.Add(name + "=" + label.text);
+				else if (items[i] is UISlider slider) sliders.Add(name + "=" + slider.sliderValue.ToString("0.00"));
+				else if (items[i] is UISprite sprite && (sprite.spriteName != "" || !sprite.enabled)) sprites.Add(name + "=" + sprite.spriteName + (sprite.enabled ? "" : "(off)"));
+				else if (items[i] is SkillButton button && Cooldown(button) > 0f) cooldowns.Add(name + "=" + Cooldown(button).ToString("0.00"));
+				else if (items[i] is HUDText text && text.shown != "") texts.Add(name + " on " + text.GetComponent<UIFollowTarget>().target + ": " + text.shown);
+				else if (items[i] is GameObject panel && panel.activeSelf && panel.transform.parent == Scene.gui) panels.Add(name);
 			}
 		}
 		string playerSays = ((HUDText)Scene.Get(Scene.player, "myHudText")).shown;

@@ -329,7 +329,11 @@ namespace UnityEngine
 		internal static object CallByName(MonoBehaviour target, string name, object argument)
 		{
 			MethodInfo method = Find(target.GetType(), name, 1);
-			if (method == null) return null;
+			return method == null ? null : CallMethod(target, method, argument);
+		}
+
+		static object CallMethod(MonoBehaviour target, MethodInfo method, object argument)
+		{
 			ParameterInfo[] parameters = method.GetParameters();
 			object[] arguments = null;
 			if (parameters.Length == 1)
@@ -354,11 +358,12 @@ namespace UnityEngine
 		{
 			bool received = false;
 			foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
-				if (Find(mb.GetType(), name, 1) != null)
-				{
-					received = true;
-					CallByName(mb, name, argument);
-				}
+			{
+				MethodInfo method = Find(mb.GetType(), name, 1);
+				if (method == null) continue;
+				received = true;
+				CallMethod(mb, method, argument);
+			}
 			if (!received) print("SendMessage " + name + " has no receiver!");
 		}
 	}
