@@ -24,8 +24,8 @@ public static class Scene
 	public static Transform gui;
 
 	/// <summary>
-	/// Builds the scene, lets the first frame run, puts the player in the water it starts in, and
-	/// lets the pools and chests fill.
+	/// Builds the scene, lets the first frame run, puts the player in the water it starts in (and in
+	/// the den when restored there), and lets the pools and chests fill.
 	/// </summary>
 	public static void Start(int seed)
 	{
@@ -48,6 +48,9 @@ public static class Scene
 
 		Host.Step(Host.frameTime);
 		player.gameObject.SendMessage("OnTriggerEnter", Host.Find("water"));
+		// a player restored to the den starts inside its trigger
+		if (Vector3.Distance(player.transform.position, denCenter) < 1f)
+			player.gameObject.SendMessage("OnTriggerEnter", Host.Find("den"));
 		Host.Step(1f);
 	}
 
@@ -273,7 +276,7 @@ public static class Scene
 
 	static Component Widget(string name, Type type, Transform parent)
 	{
-		Component widget = Make(name, parent).AddComponent(type);
+		Component widget = type == typeof(Transform) ? Make(name, parent).transform : Make(name, parent).AddComponent(type);
 		if (widget is SkillButton) Set(widget, "cooldownSprite", widget.gameObject.AddComponent<UISprite>());
 		if (widget is UITweener) ((UITweener)widget).enabled = false;
 		if (widget is HUDText) widget.gameObject.AddComponent<UIFollowTarget>();

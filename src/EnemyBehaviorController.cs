@@ -35,5 +35,14 @@ public class EnemyBehaviorController : MonoBehaviour {
 		// Its AI stops and it is carried back inside the 10 s the spawner waits.
 		myIdleBehavior.Eaten();
 		LeanTween.move(gameObject, spawnerTransform.position, returnTime);
+		// Once home it swims around its spawner again, if it was not pooled meanwhile.
+		CancelInvoke("SwimAtBase");
+		Invoke("SwimAtBase", returnTime);
+	}
+
+	void SwimAtBase(){
+		// a dead body stays where it is
+		if (myAggressiveScript.GetCurHealthPercentage() > 0f)
+			myIdleBehavior.ResetState();
 	}
 }

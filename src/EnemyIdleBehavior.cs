@@ -79,5 +79,7 @@ public class EnemyIdleBehavior : MonoBehaviour {
 	public void ResetState(){
 		isStopped = false;
 		isFleeing = false;
+		// a new spot around initPosition is picked from where it is now
+		swimTarget = myTransform.position;
 	}
 }

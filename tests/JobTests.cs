@@ -60,6 +60,10 @@ public class JobTests
 		Assert.True(On("denActions") && !On("outsideActions"));
 		Assert.True(Mate("mate1").isBonded && !Mate("mate0").isBonded);
 		Assert.NotNull(Host.Find("pup1-1"));
+		Run("wait 3");
+		Assert.True(Vector3.Distance(Scene.denCenter, Host.Find("pup1-1").transform.position) < 70f);
+		Transform poolHolder = (Transform)Get(Scene.sim, "dinoPoolHolder");
+		Assert.Same(poolHolder.gameObject.transform, poolHolder);
 		Assert.Equal("sharkColor3", ((Material)Get(Scene.sim, "playerMat")).mainTexture.name);
 		Assert.False((bool)Get(Scene.player, "isInvertedJoysticks"));
 		Assert.Equal(12, ((SimManager.Dinosaurs[])Get(Scene.sim, "snackFishList"))[0].amountInPool);
@@ -250,6 +254,15 @@ public class JobTests
 		Run("wait 0.2");
 		Assert.All(fish, f => Assert.False(f.activeSelf));
 		Assert.Equal(12, ((SimManager.Dinosaurs[])Get(Scene.sim, "snackFishList"))[0].amountInPool);
+
+		// a group that the player comes back to within 10 s swims again once it is home
+		fish = Spawn("fishSpawner0");
+		Run("send fishSpawner0 OnTriggerExit spawnEnabler", "wait 3");
+		Spawn("fishSpawner0");
+		Run("wait 8");
+		Vector3 before = fish[0].transform.position;
+		Run("wait 1");
+		Assert.True(Vector3.Distance(before, fish[0].transform.position) > 1f);
 
 		Run("send SimManager PackSleep", "wait 5");
 		Assert.False(Scene.sim.isDaytime);
