@@ -801,12 +801,14 @@ public class SimManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Draws random entries until one holds at least maxToSpawn pooled objects. If no entry can
-	/// ever meet that, this loop does not end.
+	/// Draws random entries until one holds at least maxToSpawn pooled objects. If no entry
+	/// meets that, it returns an empty list.
 	/// </summary>
 	public List<GameObject> GetDinosaurs()
 	{
 		var returnDinosaurs = new List<GameObject>();
+		if (!enemyDinosaurList.Any(d => d.amountInPool >= d.maxToSpawn))
+			return returnDinosaurs;
 
 		int randomIndex = Random.Range(0, enemyDinosaurList.Length);
 		while (enemyDinosaurList[randomIndex].maxToSpawn > enemyDinosaurList[randomIndex].amountInPool)
@@ -1928,6 +1930,8 @@ public class SimManager : MonoBehaviour
 	}
 
 	private int currentBondIndex;
+	// The mate bonded last, which EnteredDen switches to bonded mode.
+	private int followingMateIndex;
 	/// <summary>
 	/// Remembers which mate the bond button refers to. Already bonded mates do not show the button.
 	/// </summary>
@@ -1943,8 +1947,7 @@ public class SimManager : MonoBehaviour
 
 	public void LeftMate()
 	{
-		// Resetting to 0 means a later MakeBond or EnteredDen without a new FoundMate acts on mate
-		// 0.
+		// Resetting to 0 means a later MakeBond without a new FoundMate acts on mate 0.
 		currentBondIndex = 0;
 		NGUITools.SetActive(bondButton, false);
 	}
@@ -1962,6 +1965,7 @@ public class SimManager : MonoBehaviour
 		PlayerPrefs.SetInt("Mate" + currentBondIndex.ToString(), 1);
 
 		mateIsFollowing = true;
+		followingMateIndex = currentBondIndex;
 		mateCurrentLevel = 1;
 
 		mateIsBonded = true;
@@ -2379,7 +2383,7 @@ public class SimManager : MonoBehaviour
 		// the den.
 		if (mateIsFollowing)
 		{
-			var mateScript = mateAnimals[currentBondIndex].GetComponent<MateBehaviorController>();
+			var mateScript = mateAnimals[followingMateIndex].GetComponent<MateBehaviorController>();
 			mateScript.SetBondedMode(true);
 			mateIsFollowing = false;
 		}
@@ -2893,10 +2897,25 @@ public class SimManager : MonoBehaviour
 		foreach (GameObject mate in mateAnimals)
 		{
 			mate.GetComponent<MateBehaviorController>().ResetMate();
+			mate.GetComponent<MateAggressiveScript>().UpdateStatsForLevel(1);
 			mate.transform.position = enemySpawnPoints[Random.Range(0, enemySpawnPoints.Length)].transform.position;
 		}
 		mateIsBonded = false;
 		mateIsFollowing = false;
+		mateCurExperience = 1;
+		mateExperienceToNextLevel = 1000;
+		pup1CurExperience = 1;
+		pup1ExperienceToNextLevel = 1000;
+		pup2CurExperience = 1;
+		pup2ExperienceToNextLevel = 1000;
+
+		// Treats and chests found are kept in memory too, and would be saved again.
+		chestsFound = new bool[8];
+		for (int i = 0; i < treatCounts.Length; i++)
+		{
+			treatCounts[i] = 0;
+			treatCountLabels[i].text = "0x";
+		}
 
 		denIsDiscovered = false;
 

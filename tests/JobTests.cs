@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -269,6 +270,10 @@ public class JobTests
 		Assert.Empty(Spawn("personSpawner0"));
 		Run("send personSpawner0 OnTriggerExit spawnEnabler", "wait 10.1", "send SimManager PackSleep", "wait 5");
 		Assert.NotEmpty(Spawn("personSpawner0"));
+
+		// draws that leave every fighter pool short of its maxToSpawn get none instead of freezing the game
+		Assert.True(Task.Run(() => { for (int i = 0; i < 7; i++) Scene.sim.GetDinosaurs(); }).Wait(5000));
+		Assert.Empty(Scene.sim.GetDinosaurs());
 	}
 
 	[Fact]
