@@ -58,9 +58,9 @@ public class EnemyAggressiveScript : MonoBehaviour {
 	public void UpdateStatsForLevel(int level){
 		curLevel = level;
 		// Health and attack grow a fifth per level, kill experience a half, as the player's do.
-		maxHealth = Mathf.CeilToInt((float)baseHealth * (1f + (float)(level - 1) / 5f));
-		attackPower = Mathf.CeilToInt((float)baseAttack * (1f + (float)(level - 1) / 5f));
-		killExperience = Mathf.CeilToInt((float)baseExperience * (1f + (float)(level - 1) / 2f));
+		maxHealth = Mathf.CeilToInt(baseHealth * (1f + (level - 1) / 5f));
+		attackPower = Mathf.CeilToInt(baseAttack * (1f + (level - 1) / 5f));
+		killExperience = Mathf.CeilToInt(baseExperience * (1f + (level - 1) / 2f));
 		curHealth = maxHealth;
 		isDead = false;
 	}
@@ -137,7 +137,7 @@ public class EnemyAggressiveScript : MonoBehaviour {
 	}
 
 	public float GetCurHealthPercentage(){
-		return (float)curHealth / (float)maxHealth;
+		return (float)curHealth / maxHealth;
 	}
 
 	// Update is called once per frame

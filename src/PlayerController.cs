@@ -242,8 +242,7 @@ public class PlayerController : MonoBehaviour {
 									if (isWalking || !animationBody.isPlaying) {
 										// Always the first idle clip here; PlayIdle picks a random
 										// one.
-										int r = 0;
-										animationBody.CrossFade (idleClipNames [r], 0.5f);										
+										animationBody.CrossFade (idleClipNames [0], 0.5f);										
 										isWalking = false;
 									}
 								} else {
@@ -411,12 +410,8 @@ public class PlayerController : MonoBehaviour {
 
 	void Attack2(){
 		if (canAct && isAlive && SimManager.instance.HasEnergy()) {
-			string aniToUse = attack2ClipName;
-	
-				aniToUse = attack2ClipName;
-		
 			// start the attack and disable moving for short time
-			animationBody.Blend (aniToUse, 1f, 0.1f);
+			animationBody.Blend (attack2ClipName, 1f, 0.1f);
 
 			// disable the mouth collider after time
 			Invoke ("DisableMouthCollider", 0.3f);

@@ -413,11 +413,11 @@ public class SimManager : MonoBehaviour
 
 		// maxHealth still holds its field value of 100 here, so the level scaling is applied once.
 		// Level 6 gives ceil(100 * 2) = 200.
-		maxHealth = Mathf.CeilToInt((float)maxHealth * (1f + ((float)(curLevel -1) / 5f)));
+		maxHealth = Mathf.CeilToInt(maxHealth * (1f + (curLevel - 1) / 5f));
 		curHealth = maxHealth;
 		
 		// Same base-times-level rule as GainLevel. Level 5 gives ceil(1000 * 3) = 3000.
-		experienceToNextLevel =  Mathf.CeilToInt((float)experienceToNextLevel * (1f + ((float)(curLevel -1) / 2f)));
+		experienceToNextLevel =  Mathf.CeilToInt(experienceToNextLevel * (1f + (curLevel - 1) / 2f));
 
 		healthSlider.sliderValue = healthAmount;
 		hungerSlider.sliderValue = hungerAmount;
@@ -459,7 +459,7 @@ public class SimManager : MonoBehaviour
 			// Mate level is kept between 1 and 50, the same cap GainExperience uses.
 			mateCurrentLevel = Mathf.Clamp(PlayerPrefs.GetInt("mateCurrentLevel"), 1, 50);
 			mateCurExperience = PlayerPrefs.GetInt("mateCurExperience");
-			mateExperienceToNextLevel = Mathf.CeilToInt((float)1000 * (1f + (float)(mateCurrentLevel - 1) / 2));
+			mateExperienceToNextLevel = Mathf.CeilToInt(1000f * (1f + (mateCurrentLevel - 1) / 2f));
 
 			for (int i = 0; i < mateAnimals.Length; i++)
 			{
@@ -499,7 +499,7 @@ public class SimManager : MonoBehaviour
 			// Unlike the mate level, the pup level is not clamped here.
 			pup1CurrentLevel = PlayerPrefs.GetInt("pup1CurrentLevel");
 			pup1CurExperience = PlayerPrefs.GetInt("pup1CurExperience");
-			pup1ExperienceToNextLevel = Mathf.CeilToInt((float)1000 * (1f + (float)(pup1CurrentLevel - 1) / 2));
+			pup1ExperienceToNextLevel = Mathf.CeilToInt(1000f * (1f + (pup1CurrentLevel - 1) / 2f));
 
 			pup1Animal.GetComponent<MateAggressiveScript>().UpdateStatsForLevel(pup1CurrentLevel);
 
@@ -514,7 +514,7 @@ public class SimManager : MonoBehaviour
 			
 			pup2CurrentLevel = PlayerPrefs.GetInt("pup2CurrentLevel");
 			pup2CurExperience = PlayerPrefs.GetInt("pup2CurExperience");
-			pup2ExperienceToNextLevel = Mathf.CeilToInt((float)1000 * (1f + (float)(pup2CurrentLevel - 1) / 2));
+			pup2ExperienceToNextLevel = Mathf.CeilToInt(1000f * (1f + (pup2CurrentLevel - 1) / 2f));
 
 			pup2Animal.GetComponent<MateAggressiveScript>().UpdateStatsForLevel(pup2CurrentLevel);
 
@@ -707,7 +707,7 @@ public class SimManager : MonoBehaviour
 		{
 			if (!PlayerPrefs.HasKey("Fossil" + i.ToString()))
 			{
-				var newFossil = (GameObject)Instantiate(fossilPrefabs[i], fossilSpawnPoints[i].position, Quaternion.identity);
+				Instantiate(fossilPrefabs[i], fossilSpawnPoints[i].position, Quaternion.identity);
 			}
 			else
 			{
@@ -1226,7 +1226,7 @@ public class SimManager : MonoBehaviour
 			}
 
 			// Health can go below 0 here, which gives a negative fraction for the slider.
-			healthAmount = (float)curHealth / (float)maxHealth;
+			healthAmount = (float)curHealth / maxHealth;
 			healthSlider.sliderValue = healthAmount;
 		}
 	}
@@ -1386,14 +1386,13 @@ public class SimManager : MonoBehaviour
 		curLevel++;
 		// Overflow carries over. With 1200 experience against a 1000 threshold, level 2 starts at
 		// 200.
-		var tempRemainingExp = curExperience - experienceToNextLevel;
-		curExperience = tempRemainingExp;
+		curExperience -= experienceToNextLevel;
 
 		AudioSource.PlayClipAtPoint(levelUPSound, Vector3.zero);
 
 		// Level 2 needs ceil(1000 * 1.5) = 1500. Health at level 2 becomes ceil(100 * 1.2) = 120.
-		experienceToNextLevel = Mathf.CeilToInt(1000f * (1f + (float)(curLevel -1) / 2f));
-		maxHealth = Mathf.CeilToInt(100f * (1f + ((float)(curLevel -1) / 5f)));
+		experienceToNextLevel = Mathf.CeilToInt(1000f * (1f + (curLevel - 1) / 2f));
+		maxHealth = Mathf.CeilToInt(100f * (1f + (curLevel - 1) / 5f));
 
 		curHealth = maxHealth;
 
@@ -1414,10 +1413,9 @@ public class SimManager : MonoBehaviour
 	private void MateGainLevel()
 	{
 		mateCurrentLevel++;
-		var tempRemainingExp = mateCurExperience - mateExperienceToNextLevel;
-		mateCurExperience = tempRemainingExp;
+		mateCurExperience -= mateExperienceToNextLevel;
 
-		mateExperienceToNextLevel = Mathf.CeilToInt((float)1000 * (1f + (float)(mateCurrentLevel - 1) / 2));
+		mateExperienceToNextLevel = Mathf.CeilToInt(1000f * (1f + (mateCurrentLevel - 1) / 2f));
 
 		// Only the first mate's stats are updated, and the stats panel also reads the first mate.
 		mateAnimals[0].GetComponent<MateAggressiveScript>().UpdateStatsForLevel(mateCurrentLevel);
@@ -1427,10 +1425,9 @@ public class SimManager : MonoBehaviour
 	private void Pup1GainLevel()
 	{
 		pup1CurrentLevel++;
-		var tempRemainingExp = pup1CurExperience - pup1ExperienceToNextLevel;
-		pup1CurExperience = tempRemainingExp;
+		pup1CurExperience -= pup1ExperienceToNextLevel;
 
-		pup1ExperienceToNextLevel = Mathf.CeilToInt((float)1000 * (1f + (float)(pup1CurrentLevel - 1) / 2));
+		pup1ExperienceToNextLevel = Mathf.CeilToInt(1000f * (1f + (pup1CurrentLevel - 1) / 2f));
 		
 		pup1Animal.GetComponent<MateAggressiveScript>().UpdateStatsForLevel(pup1CurrentLevel);
 		PlayerPrefs.SetInt("pup1CurrentLevel", pup1CurrentLevel);
@@ -1439,10 +1436,9 @@ public class SimManager : MonoBehaviour
 	private void Pup2GainLevel()
 	{
 		pup2CurrentLevel++;
-		var tempRemainingExp = pup2CurExperience - pup2ExperienceToNextLevel;
-		pup2CurExperience = tempRemainingExp;
+		pup2CurExperience -= pup2ExperienceToNextLevel;
 
-		pup2ExperienceToNextLevel = Mathf.CeilToInt((float)1000 * (1f + (float)(pup2CurrentLevel - 1) / 2));
+		pup2ExperienceToNextLevel = Mathf.CeilToInt(1000f * (1f + (pup2CurrentLevel - 1) / 2f));
 
 		pup2Animal.GetComponent<MateAggressiveScript>().UpdateStatsForLevel(pup2CurrentLevel);
 		PlayerPrefs.SetInt("pup2CurrentLevel", pup2CurrentLevel);
@@ -1499,7 +1495,7 @@ public class SimManager : MonoBehaviour
 
 	private void UpdateExperienceDisplay()
 	{
-		experienceSlider.sliderValue = (float)curExperience / (float)experienceToNextLevel;
+		experienceSlider.sliderValue = (float)curExperience / experienceToNextLevel;
 		experienceLabel.text = GetCommaString(curExperience) + "/" + GetCommaString(experienceToNextLevel);
 	}
 
@@ -1516,19 +1512,19 @@ public class SimManager : MonoBehaviour
 		if (mateIsBonded)
 		{
 			// The happiness slider shows progress toward the next level, not the happiness fields.
-			mateHappinessSlider.sliderValue = (float)mateCurExperience / (float)mateExperienceToNextLevel;
+			mateHappinessSlider.sliderValue = (float)mateCurExperience / mateExperienceToNextLevel;
 			mate_levelLabel.text = mateCurrentLevel.ToString();
 			mate_attackLabel.text = mateAnimals[0].GetComponent<MateAggressiveScript>().GetAttackPower().ToString();
 		}
 		if (hasPup1)
 		{
-			pup1HappinessSlider.sliderValue = (float)pup1CurExperience / (float)pup1ExperienceToNextLevel;
+			pup1HappinessSlider.sliderValue = (float)pup1CurExperience / pup1ExperienceToNextLevel;
 			pup1_levelLabel.text = pup1CurrentLevel.ToString();
 			pup1_attackLabel.text = pup1Animal.GetComponent<MateAggressiveScript>().GetAttackPower().ToString();
 		}
 		if (hasPup2)
 		{
-			pup2HappinessSlider.sliderValue = (float)pup2CurExperience / (float)pup2ExperienceToNextLevel;
+			pup2HappinessSlider.sliderValue = (float)pup2CurExperience / pup2ExperienceToNextLevel;
 			pup2_levelLabel.text = pup2CurrentLevel.ToString();
 			pup2_attackLabel.text = pup2Animal.GetComponent<MateAggressiveScript>().GetAttackPower().ToString();
 		}
@@ -1553,7 +1549,7 @@ public class SimManager : MonoBehaviour
 			{
 				healthAmount += gainSpeed;
 				// Health rounds up. At maxHealth 140 and fraction 0.501, that is ceil(70.14) = 71.
-				curHealth = Mathf.CeilToInt((float)maxHealth * healthAmount);
+				curHealth = Mathf.CeilToInt(maxHealth * healthAmount);
 			}
 			else
 			{
@@ -2508,7 +2504,7 @@ public class SimManager : MonoBehaviour
 		{
 			volumeLevel++;
 			HandleVolumeSprites();
-			AudioListener.volume = (float)volumeLevel / 10f;
+			AudioListener.volume = volumeLevel / 10f;
 			AudioSource.PlayClipAtPoint(volumeUpSoundClip, Vector3.zero);
 		}
 	}
@@ -2519,7 +2515,7 @@ public class SimManager : MonoBehaviour
 		{
 			volumeLevel--;
 			HandleVolumeSprites();
-			AudioListener.volume = (float)volumeLevel / 10f;
+			AudioListener.volume = volumeLevel / 10f;
 			AudioSource.PlayClipAtPoint(volumeDownSoundClip, Vector3.zero);
 		}
 	}
