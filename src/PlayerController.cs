@@ -669,7 +669,7 @@ public class PlayerController : MonoBehaviour {
 
 	void LeaveWater()
 	{
-		SimManager.instance.LeftWater(false);
+		SimManager.instance.PlayerInWater(false);
 		isInWater = false;
 		AudioSource.PlayClipAtPoint(splashSoundClip, myTransform.position);
 		myRigidbody.useGravity = true;
@@ -680,7 +680,7 @@ public class PlayerController : MonoBehaviour {
 	
 	void EnterWater()
 	{
-		SimManager.instance.LeftWater(true);
+		SimManager.instance.PlayerInWater(true);
 		isInWater = true;
 		AudioSource.PlayClipAtPoint(splashSoundClip, myTransform.position);
 		myRigidbody.useGravity = false;

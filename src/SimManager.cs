@@ -1076,10 +1076,9 @@ public class SimManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Despite the name, true means the player is in water and thirst refills. false starts thirst
-	/// draining.
+	/// In water, thirst refills; out of it, thirst starts draining.
 	/// </summary>
-	public void LeftWater(bool isInWater)
+	public void PlayerInWater(bool isInWater)
 	{
 		if (isInWater)
 		{
