@@ -537,8 +537,8 @@ public class PlayerController : MonoBehaviour {
 
 		SimManager.instance.EatTreat();
 
-		int eggsFound = PlayerPrefs.GetInt("EggsEaten");
-		PlayerPrefs.SetInt("EggsEaten", eggsFound+1);
+		int eggsEaten = PlayerPrefs.GetInt("EggsEaten");
+		PlayerPrefs.SetInt("EggsEaten", eggsEaten+1);
 
 
 	}

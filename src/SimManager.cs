@@ -920,18 +920,18 @@ public class SimManager : MonoBehaviour
 				if (randomIndex >= snackHumanList.Length)
 					return returnSnacks;
 			}
-			var getTrash = snackHumanList[randomIndex].pooledDinos[0];
+			var getSnack = snackHumanList[randomIndex].pooledDinos[0];
 
-			getTrash.collider.isTrigger = false;
-			if (getTrash.tag == "Snack")
+			getSnack.collider.isTrigger = false;
+			if (getSnack.tag == "Snack")
 			{
-				getTrash.rigidbody.isKinematic = false;
+				getSnack.rigidbody.isKinematic = false;
 			}
 			snackHumanList[randomIndex].pooledDinos.RemoveAt(0);
 			snackHumanList[randomIndex].amountInPool--;
-			getTrash.transform.parent = null;
-			returnSnacks.Add(getTrash);
-			allEnemiesList.Add(getTrash);
+			getSnack.transform.parent = null;
+			returnSnacks.Add(getSnack);
+			allEnemiesList.Add(getSnack);
 		}
 		return returnSnacks;
 	}
@@ -973,24 +973,24 @@ public class SimManager : MonoBehaviour
 				if (randomIndex >= snackFishList.Length)
 					return returnSnacks;
 			}
-			var getTrash = snackFishList[randomIndex].pooledDinos[0];
+			var getSnack = snackFishList[randomIndex].pooledDinos[0];
 
-			getTrash.collider.isTrigger = false;
-			if (getTrash.tag == "Snack")
+			getSnack.collider.isTrigger = false;
+			if (getSnack.tag == "Snack")
 			{
-				getTrash.rigidbody.isKinematic = false;
+				getSnack.rigidbody.isKinematic = false;
 			}
 			else
 			{
-				var getEnemyAggScript = getTrash.GetComponent<EnemyAggressiveScript>();
+				var getEnemyAggScript = getSnack.GetComponent<EnemyAggressiveScript>();
 				getEnemyAggScript.UpdateStatsForLevel(curLevel);
 			}
 
 			snackFishList[randomIndex].pooledDinos.RemoveAt(0);
 			snackFishList[randomIndex].amountInPool--;
-			getTrash.transform.parent = null;
-			returnSnacks.Add(getTrash);
-			allEnemiesList.Add(getTrash);
+			getSnack.transform.parent = null;
+			returnSnacks.Add(getSnack);
+			allEnemiesList.Add(getSnack);
 		}
 		Debug.Log(returnSnacks.Count);
 		return returnSnacks;
