@@ -9,13 +9,14 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job, through the example's scene and commands, read off the HUD where it shows.
+/// One test for each thing the game does, through the example's scene and commands, read off the
+/// HUD where it shows.
 /// </summary>
-public class JobTests
+public class GameTests
 {
 	readonly List<string> printed = new List<string>();
 
-	public JobTests()
+	public GameTests()
 	{
 		Host.print = printed.Add;
 		PlayerPrefs.UseFile(null);
